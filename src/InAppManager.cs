@@ -1,0 +1,168 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+public class InAppManager : MonoBehaviour, IStoreListener
+{
+
+    public static string kProductIDConsumable_15000_Coins = "iap_15000_coins";
+    public static string kProductIDConsumable_45000_Coins = "iap_45000_coins";
+    public static string kProductIDConsumable_95000_Coins = "iap_95000_coins";
+    public static string kProductIDNonConsumable = "nonconsumable";
+    public static string kProductIDSubscription = "subscription";
+
+
+    private static string kProductNameAppleSubscription = "com.unity3d.subscription.new";
+    private static string kProductNameGooglePlaySubscription = "com.unity3d.subscription.original";
+
+    private static IStoreController m_StoreController;
+    private static IExtensionProvider m_StoreExtensionProvider;
+
+    public static InAppManager instance = null;
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(this.gameObject);
+
+        if (FindObjectsOfType(typeof(InAppManager)).Length > 1)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
+
+        if (!instance)
+        {
+            instance = this;
+        }
+    }
+    void Start()
+    {
+        if (m_StoreController == null)
+        {
+            InitializePurchasing();
+        }
+    }
+    public void InitializePurchasing()
+    {
+        if (IsInitialized())
+        {
+            return;
+        }
+    }
+    private bool IsInitialized()
+    {
+        return m_StoreController != null && m_StoreExtensionProvider != null;
+    }
+
+
+    public void BuyConsumable(int coins)
+    {       
+        switch (coins)
+        {
+            case 15000:                            
+                BuyProductID(kProductIDConsumable_15000_Coins);
+                break;
+            case 45000:
+                BuyProductID(kProductIDConsumable_45000_Coins);
+                break;
+            case 95000:
+                BuyProductID(kProductIDConsumable_95000_Coins);
+                break;
+        }
+    }
+    public void BuyNonConsumable()
+    {
+        BuyProductID(kProductIDNonConsumable);
+    }
+    public void BuySubscription()
+    {
+        BuyProductID(kProductIDSubscription);
+    }
+    void BuyProductID(string productId)
+    {
+        if (IsInitialized())
+        {
+            Product product = m_StoreController.products.WithID(productId);
+
+            if (product != null && product.availableToPurchase)
+            {
+                Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+                m_StoreController.InitiatePurchase(product);
+            }
+            else
+            {
+                Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+            }
+        }
+        else
+        {
+            Debug.Log("BuyProductID FAIL. Not initialized.");
+        }
+    }
+    public void RestorePurchases()
+    {
+        if (!IsInitialized())
+        {
+            Debug.Log("RestorePurchases FAIL. Not initialized.");
+            return;
+        }
+        if (Application.platform == RuntimePlatform.IPhonePlayer ||
+            Application.platform == RuntimePlatform.OSXPlayer)
+        {
+            Debug.Log("RestorePurchases started ...");           
+        }
+        else
+        {           
+            Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+        }
+    }
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        Debug.Log("OnInitialized: PASS");
+        m_StoreController = controller;
+        m_StoreExtensionProvider = extensions;
+    }
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+    }
+
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+    {
+        if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_15000_Coins, System.StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            
+        }
+        else if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_45000_Coins, System.StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            
+        }       
+        else if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_95000_Coins, System.StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            
+        }
+        else if (string.Equals(args.purchasedProduct.definition.id, kProductIDNonConsumable, System.StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            
+        }
+        else if (string.Equals(args.purchasedProduct.definition.id, kProductIDSubscription, System.StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            
+        }  
+        else
+        {
+            Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
+        }
+        return PurchaseProcessingResult.Complete;
+    }
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+    {
+        Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));        
+    }
+
+}
