@@ -47,6 +47,16 @@ public class InAppManager : MonoBehaviour, IStoreListener
         {
             return;
         }
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        builder.AddProduct(kProductIDConsumable_15000_Coins, ProductType.Consumable);
+        builder.AddProduct(kProductIDConsumable_45000_Coins, ProductType.Consumable);
+        builder.AddProduct(kProductIDConsumable_95000_Coins, ProductType.Consumable);
+        builder.AddProduct(kProductIDNonConsumable, ProductType.NonConsumable);
+        builder.AddProduct(kProductIDSubscription, ProductType.Subscription, new IDs(){
+            { kProductNameAppleSubscription, AppleAppStore.Name },
+            { kProductNameGooglePlaySubscription, GooglePlay.Name },
+        });
+        UnityPurchasing.Initialize(this, builder);
     }
     private bool IsInitialized()
     {
@@ -109,6 +119,10 @@ public class InAppManager : MonoBehaviour, IStoreListener
             Application.platform == RuntimePlatform.OSXPlayer)
         {
             Debug.Log("RestorePurchases started ...");           
+            var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+            apple.RestoreTransactions((result) => {
+                Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+            });
         }
         else
         {           
@@ -131,16 +145,22 @@ public class InAppManager : MonoBehaviour, IStoreListener
         if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_15000_Coins, System.StringComparison.Ordinal))
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            GAME.instance.user.coins += 15000;
+            GAME.instance.SaveUser();
             
         }
         else if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_45000_Coins, System.StringComparison.Ordinal))
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            GAME.instance.user.coins += 45000;
+            GAME.instance.SaveUser();
             
         }       
         else if (string.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_95000_Coins, System.StringComparison.Ordinal))
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));            
+            GAME.instance.user.coins += 95000;
+            GAME.instance.SaveUser();
             
         }
         else if (string.Equals(args.purchasedProduct.definition.id, kProductIDNonConsumable, System.StringComparison.Ordinal))

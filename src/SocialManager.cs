@@ -48,5 +48,7 @@ public class SocialManager : MonoBehaviour {
 
     public void ShareLink()
     {
+        string link = Application.platform == RuntimePlatform.IPhonePlayer ? iosStoreLink : androidStoreLink;
+        Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=" + System.Uri.EscapeDataString(link));
     }
 }

@@ -66,6 +66,7 @@ public class UI_AvatarSelection : MonoBehaviour {
 			if(GAME.instance.user.coins >= thisUnlockedAvatar.avatarPrice)
 			{
 				// Has coins, unlock
+				GAME.instance.user.coins -= thisUnlockedAvatar.avatarPrice;
 				GAME.instance.UnlockAvatar(thisUnlockedAvatar);
 
                 // Set the user's avatar id
@@ -74,7 +75,6 @@ public class UI_AvatarSelection : MonoBehaviour {
                 // Save the user's avatar
                 GAME.instance.SaveAvatars();
 
-				GAME.instance.user.coins -= thisUnlockedAvatar.avatarPrice;				
 				
 				UIManager.instance.GetPanel(UIManager.PANELNAME.PANEL_TOP).GetComponent<UI_TopBar>().UpdateUserDetails();
 				
