@@ -55,13 +55,15 @@ public class GameTests
     static User user { get { return GAME.instance.user; } }
     static RaceManager Manager { get { return GameObject.Find("RaceManager").GetComponent<RaceManager>(); } }
 
-    // Owns the car and races with it, from the next start on.
-    static void Own(int car)
+    // Races the last level with that car, owned and chosen before a restart.
+    static void RaceLastLevel(int car, string wait)
     {
+        GAME.instance.UnlockLevel(9);
         GAME.instance.UnlockCar(GameData.instance.cars[car]);
         user.currentCarId = car;
         GAME.instance.SaveUser();
         Host.Start();
+        Run(Race, Race, LastLevel, Race, wait);
     }
 
     [Fact]
@@ -333,18 +335,14 @@ public class GameTests
     [Fact]
     public void Winning_the_last_level_hides_next()
     {
-        GAME.instance.UnlockLevel(9);
-        Own(4);
-        Run(Race, Race, LastLevel, Race, "wait 62");
+        RaceLastLevel(4, "wait 62");
         Visible("wonPanel", "buttonNextLevel");
     }
 
     [Fact]
     public void Finishing_lower_shows_the_lose_panel_with_50_coins()
     {
-        GAME.instance.UnlockLevel(9);
-        Own(3);
-        Run(Race, Race, LastLevel, Race, "wait 67");
+        RaceLastLevel(3, "wait 67");
         Visible("lostPanel", "wonPanel");
         Assert.Equal("Level 10 50 4/6", Texts("lostPanel/textLevelTitle lostPanel/textReward lostPanel/textPosition"));
         Assert.Equal(5050, PlayerPrefs.GetInt("coins"));
