@@ -60,7 +60,7 @@ public class RaceUI : MonoBehaviour {
             }
             else
             {
-                nosValue += 0.001f;
+                nosValue = Mathf.Min(nosValue + 0.001f, 1f);
             }
 
             if(nosValue <= 1f && nosValue >= 0f)

@@ -278,6 +278,11 @@ public class GameTests
         Run("wait 1");
         Visible("buttonNOS");
         Assert.True(Fill("imageNOS") < 0.05f);
+
+        // A long race fills the meter no further than full.
+        RaceLastLevel(0, "wait 80");
+        Run("click RaceUI NOSOn", "wait 0.6");
+        Assert.Equal(0.9f, Fill("imageNOS"), 1);
     }
 
     [Fact]
