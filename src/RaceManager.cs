@@ -8,12 +8,11 @@ public class RaceCar
 
     public float speed;
     public float distance;
-    public int currentLap;
+    public int currentLap { get { return (int)(distance / lapLength); } }
 
     public void Drive(float boost)
     {
         distance += speed * boost * Time.deltaTime;
-        currentLap = (int)(distance / lapLength);
     }
 }
 
@@ -119,7 +118,6 @@ public class RaceManager : MonoBehaviour
         foreach (RaceCar car in cars)
         {
             car.distance = 0;
-            car.currentLap = 0;
         }
     }
 }
