@@ -25,24 +25,24 @@ public class UI_AvatarSelection : MonoBehaviour {
         RefreshAvatars();
     }
 
-    public void SelectAvatar(GameObject id)
+    public void SelectAvatar(GameObject avatarItem)
     {
 
 		UIData._Instance.ShowAd("main");
 
         genghuanpanel.SetActive(true);
-        GameObject obje = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
-        if (obje != null)
+        GameObject currentAvatarObject = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
+        if (currentAvatarObject != null)
         {
 
-            obje.transform.Find("Image_Status").gameObject.SetActive(false);
+            currentAvatarObject.transform.Find("Image_Status").gameObject.SetActive(false);
 
         }
 
-        int aid = int.Parse(id.name);        									//gets the avatar id
+        int avatarId = int.Parse(avatarItem.name);        									//gets the avatar id
 
 		// Check if user has unlocked the avatar
-		UserAvatar unlockedAvatar = GAME.instance.user.avatarsOwned.Find(p => p.id == aid);
+		UserAvatar unlockedAvatar = GAME.instance.user.avatarsOwned.Find(p => p.id == avatarId);
 
 		if (unlockedAvatar != null) 
 		{
@@ -61,16 +61,16 @@ public class UI_AvatarSelection : MonoBehaviour {
 		{
 			// User hasn't unlocked
 
-			UserAvatar thisUnlockedAvatar = GameData.instance.avatars.Find(p => p.id == aid);
+			UserAvatar thisAvatar = GameData.instance.avatars.Find(p => p.id == avatarId);
 
-			if(GAME.instance.user.coins >= thisUnlockedAvatar.avatarPrice)
+			if(GAME.instance.user.coins >= thisAvatar.avatarPrice)
 			{
 				// Has coins, unlock
-				GAME.instance.user.coins -= thisUnlockedAvatar.avatarPrice;
-				GAME.instance.UnlockAvatar(thisUnlockedAvatar);
+				GAME.instance.user.coins -= thisAvatar.avatarPrice;
+				GAME.instance.UnlockAvatar(thisAvatar);
 
                 // Set the user's avatar id
-                GAME.instance.user.currentAvatarId = thisUnlockedAvatar.id;
+                GAME.instance.user.currentAvatarId = thisAvatar.id;
 
                 // Save the user's avatar
                 GAME.instance.SaveAvatars();
@@ -93,9 +93,9 @@ public class UI_AvatarSelection : MonoBehaviour {
             {
                 isMoving = false;
                 
-                GameObject obje = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
+                GameObject currentAvatarObject = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
 
-                imageSelected.transform.parent = obje.transform;
+                imageSelected.transform.parent = currentAvatarObject.transform;
                 imageSelected.transform.localPosition = Vector3.zero;
             }
 
@@ -106,12 +106,12 @@ public class UI_AvatarSelection : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.1f);
 
-        GameObject obje = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
-        obje.transform.Find("Image_Status").gameObject.SetActive(false);
-        obje.transform.Find("Image_Status/Text_Price").GetComponent<Text>().text = "";
+        GameObject currentAvatarObject = itemAvatar.transform.parent.Find(GAME.instance.user.currentAvatarId.ToString()).gameObject;
+        currentAvatarObject.transform.Find("Image_Status").gameObject.SetActive(false);
+        currentAvatarObject.transform.Find("Image_Status/Text_Price").GetComponent<Text>().text = "";
 
-        vTarget = obje.transform.position;
-        imageSelected.gameObject.SetActive(true);
+        vTarget = currentAvatarObject.transform.position;
+        imageSelected.SetActive(true);
         imageSelected.transform.parent = itemAvatar.transform.parent.parent;
         isMoving = true;
 
@@ -140,7 +140,7 @@ public class UI_AvatarSelection : MonoBehaviour {
 	{
 		foreach(UserAvatar avatar in GameData.instance.avatars)
 		{
-			GameObject avatarItem = Instantiate(itemAvatar) as GameObject;
+			GameObject avatarItem = Instantiate(itemAvatar);
             avatarItem.transform.parent = itemAvatar.transform.parent;
             avatarItem.transform.localScale = Vector3.one;
             avatarItem.transform.localPosition = Vector3.zero;
