@@ -45,14 +45,10 @@ public class UI_TopBar : MonoBehaviour
         print("看视频");
         UIData._Instance.ShowAdXX();
     }
-    /// <summary>
-    /// The parameter hides the inherited gameObject, so the panel passed in is closed, not the top
-    /// bar.
-    /// </summary>
-    public void closepanel(GameObject gameObject)
+    public void closepanel(GameObject panel)
     {
         UIData._Instance.hideAdBN();
-        gameObject.SetActive(false);
+        panel.SetActive(false);
     }
     /// <summary>
     /// Reward for a watched video: 100 coins, saved immediately.
