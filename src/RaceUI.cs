@@ -28,7 +28,7 @@ public class RaceUI : MonoBehaviour {
 
     public GameObject startLights;
     public GameObject[] lights;
-    int i = 0;
+    int lightIndex = 0;
 
     private string timerFormatted = "";
     private int bestLap = -1;
@@ -91,7 +91,7 @@ public class RaceUI : MonoBehaviour {
 
         System.TimeSpan t = System.TimeSpan.FromSeconds(timer);
         timerFormatted = string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
-        textTimer.text = timerFormatted.ToString();
+        textTimer.text = timerFormatted;
 
         StartCoroutine("UpdateRace");
     }
@@ -100,15 +100,15 @@ public class RaceUI : MonoBehaviour {
     {
         yield return new WaitForSeconds(1f);
 
-        if(i > 2)
+        if(lightIndex > 2)
         {
             startLights.SetActive(false);
             raceManager.EnableAllCars();
         }
         else
         {
-            lights[i].SetActive(true);
-            i++;
+            lights[lightIndex].SetActive(true);
+            lightIndex++;
             StartCoroutine("SwitchLights");
         }
     }
