@@ -18,24 +18,24 @@ public class UI_WinPanel : MonoBehaviour
     public void UpdateDetails()
     {
         int id = raceUI.raceManager.levelID;
-        Level l = GameData.instance.levels[id];
-        textLevelTitle.text = l.title;
-        textReward.text = l.reward.ToString();
+        Level level = GameData.instance.levels[id];
+        textLevelTitle.text = level.title;
+        textReward.text = level.reward.ToString();
         // The player is always shown as first out of the opponents plus the player, for example 5
         // opponents gives 1/6.
         textPosition.text = "1/" + (raceUI.raceManager.totalOpponentCars + 1);
         textTime.text = raceUI.textTimer.text;
-        imageTrack.sprite = Resources.Load<Sprite>("TrackThumbnails/" + l.trackNumber);
+        imageTrack.sprite = Resources.Load<Sprite>("TrackThumbnails/" + level.trackNumber);
         // The last level has no successor. With 10 levels, id 9 hides the button.
         if(GameData.instance.levels.Count-1<= id)
         {
-            buttonNextLevel.gameObject.SetActive(false);
+            buttonNextLevel.SetActive(false);
         }else
         {
-            buttonNextLevel.gameObject.SetActive(true);
+            buttonNextLevel.SetActive(true);
         }
         GAME.instance.UnlockLevel(id + 1);
-        GAME.instance.user.coins += l.reward;
+        GAME.instance.user.coins += level.reward;
         GAME.instance.SaveUser();
     }
 
@@ -48,13 +48,13 @@ public class UI_WinPanel : MonoBehaviour
     {
         int id = raceUI.raceManager.levelID;
         // Assumes a next level exists; the button is hidden on the last one.
-        Level l = GameData.instance.levels[id + 1];
+        Level level = GameData.instance.levels[id + 1];
         PlayerPrefs.SetInt("UR_Level", id + 1);
-        PlayerPrefs.SetInt("UR_TrackNumber", l.trackNumber);
-        PlayerPrefs.SetInt("UR_Difficulty", l.difficulty);
-        PlayerPrefs.SetInt("UR_TotalLaps", l.totalLaps);
+        PlayerPrefs.SetInt("UR_TrackNumber", level.trackNumber);
+        PlayerPrefs.SetInt("UR_Difficulty", level.difficulty);
+        PlayerPrefs.SetInt("UR_TotalLaps", level.totalLaps);
         // Loads the scene named after the track number, for example track 3 loads Track3.
-        Application.LoadLevel("Track" + l.trackNumber);
+        Application.LoadLevel("Track" + level.trackNumber);
     }
 
     public void ShowLeaderboard()
