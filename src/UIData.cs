@@ -36,7 +36,7 @@ public class UIData : MonoBehaviour
         AdPaySdk.HideBanner();
     }
 
-    public void ShowAdXX()
+    public void ShowRewardedVideo()
     {
         AdPaySdk.PlayRewardedVideo(() => UIManager.instance.GetPanel(UIManager.PANELNAME.PANEL_TOP).GetComponent<UI_TopBar>().viewsuccess());
     }

@@ -43,7 +43,7 @@ public class UI_TopBar : MonoBehaviour
     public void viewsure()
     {
         print("看视频");
-        UIData._Instance.ShowAdXX();
+        UIData._Instance.ShowRewardedVideo();
     }
     public void closepanel(GameObject panel)
     {
